@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace SafeFMEA.Models
+{
+	/// <summary>
+	/// Named safety mechanism that items link to through SafetyMechanismId or
+	/// LatentSafetyMechanismId. Each property's sensitivity is only itself.
+	/// </summary>
+	public class SafetyMechanismModel : ModelBase
+	{
+		private static Dictionary<string, PropertyInfo> _properties = null;
+		private static Dictionary<string, string[]> _sensitivity = null;
+		public int Id { get; set; }
+		public string Name { get; set; }
+		public string Mechanism { get; set; }
+		public double DiagnosticCoverage { get; set; }
+
+		protected override Dictionary<string, PropertyInfo> Properties { get; set; } = _properties;
+		protected override Dictionary<string, string[]> Sensitivity { get; set; } = _sensitivity;
+
+		public SafetyMechanismModel() : base() { }
+	}
+}
