@@ -12,7 +12,7 @@ namespace SafeFMEA.Logic
     {
         public const int NoRefId = -1;
 
-        private readonly IMessenger _messenger = Messenger.Default;
+        private readonly IMessenger _messenger = GalaSoft.MvvmLight.Messaging.Messenger.Default;
 
         private Dictionary<int, ItemModel> ItemModelCache = new Dictionary<int, ItemModel>();
         private int _itemNextId;
@@ -374,6 +374,8 @@ namespace SafeFMEA.Logic
 
             // tell ComponentLogic that an ItemModel has been added
             ComponentLogic.UpdateComponentDataOnItemsAdded(ItemModelCache, new ItemModel[] { itemModel });
+            UpdateFunctionLambda(itemModel.FunctionId);
+            UpdateSafetyMetrics();
 
             return newId;
         }
@@ -391,6 +393,7 @@ namespace SafeFMEA.Logic
             {
                 this.UpdateFunctionLambda(item.FunctionId);
             }
+            UpdateSafetyMetrics();
 
             return removedModels;
         }
@@ -421,6 +424,8 @@ namespace SafeFMEA.Logic
 
                 // tell ComponentLogic that an ItemModel has been added
                 ComponentLogic.UpdateComponentDataOnItemsAdded(ItemModelCache, new ItemModel[] { itemModel });
+                UpdateFunctionLambda(itemModel.FunctionId);
+                UpdateSafetyMetrics();
             }
 
         }
@@ -590,9 +595,9 @@ namespace SafeFMEA.Logic
                             Sender = item,
                             Id = item.Id,
                             Property = "ComponentDesignator",
-                            Value = item.ItemFit
+                            Value = item.ComponentDesignator
                         };
-                        _messenger.Send(message, item.Id.ToString());
+                        _messenger.Send(message, item.Id);
                         _messenger.Send(message);
 
                         updated = true;

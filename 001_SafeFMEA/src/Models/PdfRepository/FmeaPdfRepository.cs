@@ -1,17 +1,21 @@
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.Rendering;
-using PdfSharp.Drawing.Layout;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
-using PdfSharp.Fonts;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Drawing.Layout;
+using PdfSharpCore.Drawing.Layout.enums;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Fonts;
 using System;
 using SafeFMEA.ViewModels;
-using PdfSharp;
+using PdfSharpCore;
 using System.Collections.Generic;
 using System.Linq;
-using MigraDoc.DocumentObjectModel.Shapes;
-using Border = MigraDoc.DocumentObjectModel.Border;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using PdfSharpCore.Utils;
+using SixLabors.ImageSharp.PixelFormats;
+using Border = MigraDocCore.DocumentObjectModel.Border;
 
 namespace SafeFMEA.Models.PdfRepository
 {
@@ -59,7 +63,8 @@ namespace SafeFMEA.Models.PdfRepository
 			// still gets produced.
 			try
 			{
-				Image img = section.Headers.Primary.AddImage(BASE64LOGO);
+				ImageSource.ImageSourceImpl ??= new ImageSharpImageSource<Rgba32>();
+				Image img = section.Headers.Primary.AddImage(ImageSource.FromBinary("logo.png", () => Convert.FromBase64String(BASE64LOGO.Substring("base64:".Length))));
 				img.Height = "2.5cm";
 				img.LockAspectRatio = true;
 				img.RelativeVertical = RelativeVertical.Line;
@@ -83,7 +88,9 @@ namespace SafeFMEA.Models.PdfRepository
 			tf.DrawString(title,
 				new XFont(FontFamily, 20, XFontStyle.Bold),
 				XBrushes.Black,
-				new XRect(XUnit.FromCentimeter(1), _currentPage.Height / 2, _currentPage.Width, _currentPage.Height / 2)
+				new XRect(XUnit.FromCentimeter(1), _currentPage.Height / 2, _currentPage.Width - 2 * XUnit.FromCentimeter(1), _currentPage.Height / 2),
+				// PdfSharpCore's formatter justifies unless the alignment is handed to the call.
+				new TextFormatAlignment { Horizontal = XParagraphAlignment.Center, Vertical = XVerticalAlignment.Middle }
 				);
 
 
@@ -117,16 +124,16 @@ namespace SafeFMEA.Models.PdfRepository
 			Section section = doc.AddSection();
 			// The 3 cm top margin keeps the table body below the 18-point heading drawn directly
 			// at 2 cm. The 4 cm bottom margin keeps it off the lower edge.
-			section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
-			section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+			section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
+			section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 			AddSectionHeader(section, "Safety Mechanisms");
 
 			Table table = section.AddTable();
 			table.Borders.Width = 0.75;
 
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4));
 
 			Row headerRow = table.AddRow();
 			Color headerColor = new Color(252, 226, 130);
@@ -153,6 +160,7 @@ namespace SafeFMEA.Models.PdfRepository
 			for (int i = 0; i < renderer.FormattedDocument.PageCount; i++)
 			{
 				// RenderPage counts pages from 1, hence i + 1.
+				if (i > 0) CreateNewPage();
 				renderer.RenderPage(_currentGraphics, i + 1);
 			}
 		}
@@ -179,7 +187,7 @@ namespace SafeFMEA.Models.PdfRepository
 				Document doc = new Document();
 
 				Section section = doc.AddSection();
-				section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
+				section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
 				// The renderer is created before any content is added. PrepareDocument further
 				// down formats whatever the section holds at that point, so all paragraphs and
 				// tables must be added before it.
@@ -219,10 +227,10 @@ namespace SafeFMEA.Models.PdfRepository
 					Table table = section.AddTable();
 					table.Borders.Width = 0.75;
 
-					table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
-					table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
-					table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
-					table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
+					table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
+					table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
+					table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
+					table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
 
 					// Header-Zeile mit Hintergrundfarbe
 					Row headerRow = table.AddRow();
@@ -356,7 +364,7 @@ namespace SafeFMEA.Models.PdfRepository
 			foreach (var column in _summaryHeaders)
 			{
 				// One 1.5 cm column per header, so 12 headers take 18 cm in total.
-				summaryTable.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1.5));
+				summaryTable.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1.5));
 			}
 
 			var headerRow = summaryTable.AddRow();
@@ -375,8 +383,8 @@ namespace SafeFMEA.Models.PdfRepository
 				// The header text is turned to run upward inside a frame 1 cm wide and 3 cm tall,
 				// so long column names fit the narrow columns.
 				textFrame.Orientation = TextOrientation.Upward;
-				textFrame.Width = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1);
-				textFrame.Height = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+				textFrame.Width = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1);
+				textFrame.Height = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 				// Centres the 1 cm text frame inside its column by shifting it half the width
 				// difference. With 1.5 cm columns this is 0.75 − 0.5 = 0.25 cm. Changing either
 				// width keeps it centred, because both come from the same values.
@@ -401,7 +409,7 @@ namespace SafeFMEA.Models.PdfRepository
 				row.Cells[7].AddParagraph(item.SinglePointFit.HasValue ? item.SinglePointFit.Value.ToString(fitFormat) : "-");
 				// The glyph is drawn in Wingdings, so its shape comes from that font rather than
 				// from the letter. If there is no latent violation, the cell stays blank.
-				row.Cells[8].AddParagraph().AddFormattedText(item.HasLatentSafetyViolation ? "þ" : "", new MigraDoc.DocumentObjectModel.Font("Wingdings"));
+				row.Cells[8].AddParagraph().AddFormattedText(item.HasLatentSafetyViolation ? "þ" : "", new MigraDocCore.DocumentObjectModel.Font("Wingdings"));
 				// Only the first space-separated word of the latent mechanism name is printed, so
 				// "ECC memory check" shows as "ECC". Empty or whitespace-only names show "-".
 				row.Cells[9].AddParagraph(string.IsNullOrWhiteSpace(item.LatentSafetyMechanismName) ? "-" : item.LatentSafetyMechanismName.Split(' ').FirstOrDefault());
@@ -412,8 +420,8 @@ namespace SafeFMEA.Models.PdfRepository
 			var doc = new Document();
 
 			var section = new Section();
-			section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
-			section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+			section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
+			section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 			AddSectionHeader(section, "Safety Summary");
 			section.Add(summaryTable);
 			doc.Add(section);
@@ -449,14 +457,14 @@ namespace SafeFMEA.Models.PdfRepository
 			var doc = new Document();
 
 			Section section = doc.AddSection();
-			section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
-			section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+			section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
+			section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 			AddSectionHeader(section, "Metrics");
 
 			Table table = section.AddTable();
 			table.Borders.Width = 0;
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(6));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(6));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
 
 			// Failure rates print with four decimals, for example 12.3456789 becomes "12.3457".
 			AddRow(table, new object[] { "Total Failure Rate", $"{safetyMetrics.TotalFailureRate:0.0000}" });
@@ -487,7 +495,7 @@ namespace SafeFMEA.Models.PdfRepository
 		/// Fills one cell per value by position. values must not have more entries than the table
 		/// has columns, and each value must be non-null because ToString is called on it.
 		/// </summary>
-		private void AddRow(MigraDoc.DocumentObjectModel.Tables.Table table, object[] values)
+		private void AddRow(MigraDocCore.DocumentObjectModel.Tables.Table table, object[] values)
 		{
 			var row = table.AddRow();
 			row.Borders.Width = 0;
@@ -516,15 +524,15 @@ namespace SafeFMEA.Models.PdfRepository
 			var doc = new Document();
 
 			Section section = doc.AddSection();
-			section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
-			section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+			section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
+			section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 			AddSectionHeader(section, "Safety Goals");
 
 			Table table = section.AddTable();
 			table.Borders.Width = 0.75;
 
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(10));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(10));
 
 			Row headerRow = table.AddRow();
 			Color headerColor = new Color(252, 226, 130);
@@ -545,6 +553,7 @@ namespace SafeFMEA.Models.PdfRepository
 
 			for (int i = 0; i < renderer.FormattedDocument.PageCount; i++)
 			{
+				if (i > 0) CreateNewPage();
 				renderer.RenderPage(_currentGraphics, i + 1);
 			}
 		}
@@ -566,18 +575,18 @@ namespace SafeFMEA.Models.PdfRepository
 			var doc = new Document();
 
 			Section section = doc.AddSection();
-			section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
-			section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+			section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
+			section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 			AddSectionHeader(section, "Diagnostics");
 
 			Table table = section.AddTable();
 			table.Borders.Width = 0.75;
 
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(6));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(6));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
 
 			Row headerRow = table.AddRow();
 			Color headerColor = new Color(252, 226, 130);
@@ -604,6 +613,7 @@ namespace SafeFMEA.Models.PdfRepository
 
 			for (int i = 0; i < renderer.FormattedDocument.PageCount; i++)
 			{
+				if (i > 0) CreateNewPage();
 				renderer.RenderPage(_currentGraphics, i + 1);
 			}
 		}
@@ -626,17 +636,17 @@ namespace SafeFMEA.Models.PdfRepository
 			var doc = new Document();
 
 			Section section = doc.AddSection();
-			section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
-			section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+			section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
+			section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 			AddSectionHeader(section, "Functions");
 
 			Table table = section.AddTable();
 			table.Borders.Width = 0.75;
 
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(8));
-			table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(8));
+			table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
 
 			Row headerRow = table.AddRow();
 			Color headerColor = new Color(252, 226, 130);
@@ -663,6 +673,7 @@ namespace SafeFMEA.Models.PdfRepository
 
 			for (int i = 0; i < renderer.FormattedDocument.PageCount; i++)
 			{
+				if (i > 0) CreateNewPage();
 				renderer.RenderPage(_currentGraphics, i + 1);
 			}
 		}
@@ -740,8 +751,8 @@ namespace SafeFMEA.Models.PdfRepository
 		{
 			var doc = new Document();
 			var section = doc.AddSection();
-			section.PageSetup.BottomMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4);
-			section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3);
+			section.PageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4);
+			section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3);
 
 			// The Safety/Critically rows further down are only added when isSafety is true.
 			// Non-safety components never show them.
@@ -784,10 +795,10 @@ namespace SafeFMEA.Models.PdfRepository
 
 				var table = section.AddTable();
 				table.Borders.Width = 0.75;
-				table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
-				table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
-				table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
-				table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3));
+				table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
+				table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
+				table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
+				table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3));
 
 				var headerColor = new Color(252, 226, 130);
 
@@ -903,6 +914,7 @@ namespace SafeFMEA.Models.PdfRepository
 			{
 				// The bookmark points at the first formatted page of the component only.
 				if (i == 0) AddBookmark(itemGroup.Key, false, outline);
+				if (i > 0) CreateNewPage();
 				renderer.RenderPage(_currentGraphics, i + 1);
 			}
 		}
@@ -910,7 +922,7 @@ namespace SafeFMEA.Models.PdfRepository
 		///<summary>
         ///Adds the header used on PDF document pages
         ///</summary>
-		private void AddSectionHeader(MigraDoc.DocumentObjectModel.Section section, string headerText, double fontSize = 12, ParagraphAlignment alignment = ParagraphAlignment.Center)
+		private void AddSectionHeader(MigraDocCore.DocumentObjectModel.Section section, string headerText, double fontSize = 12, ParagraphAlignment alignment = ParagraphAlignment.Center)
 		{
 			// Primary headers repeat on every page the section produces. SpaceAfter leaves 0.5 cm
 			// between the header and the body.
@@ -918,7 +930,7 @@ namespace SafeFMEA.Models.PdfRepository
 			headerParagraph.AddFormattedText(headerText, TextFormat.NotBold);
 			headerParagraph.Format.Font.Size = fontSize;
 			headerParagraph.Format.Alignment = alignment;
-			headerParagraph.Format.SpaceAfter = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(0.5);
+			headerParagraph.Format.SpaceAfter = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(0.5);
 		}
 
 
@@ -927,6 +939,7 @@ namespace SafeFMEA.Models.PdfRepository
 		/// </summary>
 		private void AddVallarixTextHeader(Section section)
 		{
+			section.PageSetup.DifferentFirstPageHeaderFooter = true;
 			Paragraph headerParagraph = section.Headers.FirstPage.AddParagraph();
 			headerParagraph.AddText("VALLARIX");
 			headerParagraph.Format.Font.Size = 20;

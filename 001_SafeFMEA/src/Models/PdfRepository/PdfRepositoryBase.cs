@@ -1,10 +1,9 @@
-using Vallarix.LMS.LicenseManagement.Internals;
-using MigraDoc.DocumentObjectModel.Tables;
-using PdfSharp;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
-using PdfSharp.Pdf.Advanced;
-using PdfSharp.Pdf.Annotations;
+using MigraDocCore.DocumentObjectModel.Tables;
+using PdfSharpCore;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.Advanced;
+using PdfSharpCore.Pdf.Annotations;
 using System;
 
 namespace SafeFMEA.Models.PdfRepository
@@ -22,6 +21,11 @@ namespace SafeFMEA.Models.PdfRepository
         protected PdfPage? _currentPage;
         protected PdfContents? _currentContents;
         protected XGraphics? _currentGraphics;
+
+        /// <summary>
+        /// Fichero en el que se guarda el documento al cerrarlo
+        /// </summary>
+        private string? _filename;
 
         /// <summary>
         /// Tipo de página que compondrá el documento
@@ -117,7 +121,9 @@ namespace SafeFMEA.Models.PdfRepository
             PaperType = paperType;
 
             // Creamos el documento
-            _document = new PdfDocument(filename);
+            _document = new PdfDocument();
+            // Se guarda en el fichero al cerrarlo
+            _filename = filename;
         }
 
         /// <summary>
@@ -130,6 +136,7 @@ namespace SafeFMEA.Models.PdfRepository
             { throw new InvalidOperationException("No se puede cerrar un documento que no se ha abierto"); }
 
             // Cerramos el documento
+            _document.Save(_filename);
             _document.Close();
             // Close runs before Dispose, so the document is finished before its resources are
             // released.
@@ -150,7 +157,7 @@ namespace SafeFMEA.Models.PdfRepository
             // Establecemos valores por defecto
             _currentPage.Size = PaperType;
             // Every page is portrait. PaperType sets only the size.
-            _currentPage.Orientation = PdfSharp.PageOrientation.Portrait;
+            _currentPage.Orientation = PdfSharpCore.PageOrientation.Portrait;
 
             // Preparamos los elementos para dibujo
             _currentGraphics = XGraphics.FromPdfPage(_currentPage);
