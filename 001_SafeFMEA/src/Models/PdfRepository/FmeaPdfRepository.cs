@@ -159,8 +159,8 @@ namespace SafeFMEA.Models.PdfRepository
 
 			for (int i = 0; i < renderer.FormattedDocument.PageCount; i++)
 			{
-				// RenderPage counts pages from 1, hence i + 1.
 				if (i > 0) CreateNewPage();
+				// RenderPage counts pages from 1, hence i + 1.
 				renderer.RenderPage(_currentGraphics, i + 1);
 			}
 		}
