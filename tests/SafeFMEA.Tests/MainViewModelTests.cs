@@ -111,7 +111,7 @@ public class MainViewModelTests : MainViewModelTestBase
     }
 
     [Fact]
-    public void Diagnostics_AddAndRemove_AndAnItemPicksOne()
+    public void Diagnostics_AddEditAndRemove_AndAnItemPicksOne()
     {
         var item = AddItem("U1", 10, 1);
         _vm.AddDiagnosticCommand.Execute(null);
@@ -121,6 +121,24 @@ public class MainViewModelTests : MainViewModelTestBase
         Assert.Equal(new[] { "DIAG0", "DIAG1" }, item.DiagnosticNames);
         Assert.Equal(1, Model(item).DiagnosticId);
         Assert.Equal("DIAG1", item.DiagnosticName);
+
+        _vm.Diagnostics[1].Name = "Watchdog";
+        _vm.Diagnostics[1].Mechanism = "Hardware";
+        _vm.Diagnostics[1].DetectionTime = 0.001;
+        _vm.Diagnostics[1].NotificationTime = 0.01;
+
+        var model = (DiagnosticModel)_vm.AppLogic.GetModelById(nameof(DiagnosticModel), 1);
+        Assert.Equal(("Watchdog", "Hardware", 0.001, 0.01), (model.Name, model.Mechanism, model.DetectionTime, model.NotificationTime));
+        Assert.Equal(new[] { "DIAG0", "Watchdog" }, item.DiagnosticNames);
+        Assert.Equal("Watchdog", item.DiagnosticName);
+
+        var path = File("project.sfmea");
+        _vm.SaveProject(path);
+        _vm.OpenProject(path);
+        var opened = _vm.Diagnostics[1];
+        Assert.Equal(("Watchdog", "Hardware", 0.001, 0.01), (opened.Name, opened.Mechanism, opened.DetectionTime, opened.NotificationTime));
+        Assert.Equal("Watchdog", _vm.Items[0].DiagnosticName);
+        item = _vm.Items[0];
 
         _vm.SelectedDiagnostic = _vm.Diagnostics[1];
         _vm.RemoveDiagnosticCommand.Execute(null);

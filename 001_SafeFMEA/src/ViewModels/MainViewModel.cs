@@ -55,13 +55,13 @@ namespace SafeFMEA.ViewModels
 
         public ObservableCollection<ItemViewModel> Items { get; } = new ObservableCollection<ItemViewModel>();
         public ObservableCollection<FunctionViewModel> Functions { get; } = new ObservableCollection<FunctionViewModel>();
-        public ObservableCollection<DiagnosticModel> Diagnostics { get; } = new ObservableCollection<DiagnosticModel>();
+        public ObservableCollection<DiagnosticViewModel> Diagnostics { get; } = new ObservableCollection<DiagnosticViewModel>();
         public ObservableCollection<SafetyMechanismViewModel> SafetyMechanisms { get; } = new ObservableCollection<SafetyMechanismViewModel>();
         public ObservableCollection<SafetyGoalViewModel> SafetyGoals { get; } = new ObservableCollection<SafetyGoalViewModel>();
 
         public ItemViewModel SelectedItem { get; set; }
         public FunctionViewModel SelectedFunction { get; set; }
-        public DiagnosticModel SelectedDiagnostic { get; set; }
+        public DiagnosticViewModel SelectedDiagnostic { get; set; }
         public SafetyMechanismViewModel SelectedSafetyMechanism { get; set; }
         public SafetyGoalViewModel SelectedSafetyGoal { get; set; }
 
@@ -232,7 +232,7 @@ namespace SafeFMEA.ViewModels
             SafetyGoals.Clear();
             Items.Clear();
             foreach (var model in _app.GetFunctionCollection()) Functions.Add(new FunctionViewModel(model, _app));
-            foreach (var model in _app.GetDiagnosticCollection()) Diagnostics.Add(model);
+            foreach (var model in _app.GetDiagnosticCollection()) Diagnostics.Add(new DiagnosticViewModel(model, _app));
             foreach (var model in _app.GetSafetyMechanismCollection()) SafetyMechanisms.Add(new SafetyMechanismViewModel(model, _app));
             foreach (var model in _app.GetSafetyGoalCollection()) SafetyGoals.Add(new SafetyGoalViewModel(model, _app));
             foreach (var model in _app.GetItemCollection()) Items.Add(new ItemViewModel(model, this, _app));
@@ -263,6 +263,7 @@ namespace SafeFMEA.ViewModels
             _app.Messenger.Unregister(this);
             foreach (var vm in Items) vm.Detach();
             foreach (var vm in Functions) vm.Detach();
+            foreach (var vm in Diagnostics) vm.Detach();
             foreach (var vm in SafetyMechanisms) vm.Detach();
             foreach (var vm in SafetyGoals) vm.Detach();
         }
@@ -280,8 +281,7 @@ namespace SafeFMEA.ViewModels
 
         private void ReceiveDiagnosticsChange(CollectionChangeMessage<DiagnosticModel> e)
         {
-            foreach (var model in e.Added ?? new List<DiagnosticModel>()) Diagnostics.Add(model);
-            foreach (var model in e.Removed ?? new List<DiagnosticModel>()) Diagnostics.Remove(model);
+            UpdateCollection(Diagnostics, e.Added, e.Removed, x => x.Id, model => new DiagnosticViewModel(model, _app), vm => vm.Id);
             UpdateDiagnosticNames();
         }
 
