@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.Reflection;
+using CsvHelper.Configuration;
 using SafeFMEA.Logic;
 using SafeFMEA.Models;
 using SafeFMEA.Persistence;
@@ -76,10 +79,10 @@ public class AppLogicTests
     public void ControlledViolation_UsesItsMechanismCoverage_AndFollowsCoverageEdits()
     {
         var sm0 = new ModelUid { Key = nameof(SafetyMechanismModel), Id = 0 };
-        _app.SetModelProp(sm0, nameof(SafetyMechanismModel.DiagnosticCoverage), 0.9);
         int id = AddItem("U1", 100, 0.5);
         SetItem(id, nameof(ItemModel.SafetyViolation), true);
         SetItem(id, nameof(ItemModel.SafetyMechanismId), 0);
+        _app.SetModelProp(sm0, nameof(SafetyMechanismModel.DiagnosticCoverage), 0.9);
         Assert.Equal(50, Item(id).SinglePointFit);
 
         SetItem(id, nameof(ItemModel.SafetyControlled), true);
@@ -191,6 +194,8 @@ public class AppLogicTests
         Assert.Equal(2, result.Errors.Count);
         Assert.EndsWith("Designator: R1", result.Errors[0]);
         Assert.Contains("U1", result.Errors[1]);
+        var italian = new MemberMapData(null) { TypeConverterOptions = { CultureInfo = new CultureInfo("it-IT") } };
+        Assert.Equal(1.5, new FlexibleDoubleConverter().ConvertFromString("1,5", null, italian));
     }
 
     [Fact]
@@ -204,8 +209,18 @@ public class AppLogicTests
         item.ClearProperty(nameof(ItemModel.FunctionId));
 
         Assert.Equal((string.Empty, 0.0, false, 0), (item.Name, item.ItemFit, item.SafetyViolation, item.FunctionId));
+        var dated = new DatedModel();
+        dated.ClearProperty(nameof(DatedModel.Created));
+        Assert.Equal(default, dated.Created);
         Assert.Throws<KeyNotFoundException>(() => item.SetProperty("Colour", "red"));
         Assert.Throws<KeyNotFoundException>(() => item.GetProperty("Colour"));
+    }
+
+    private class DatedModel : ModelBase
+    {
+        protected override Dictionary<string, PropertyInfo> Properties { get; set; }
+        protected override Dictionary<string, string[]> Sensitivity { get; set; }
+        public DateTime Created { get; set; } = DateTime.Now;
     }
 
     [Fact]

@@ -108,6 +108,7 @@ public class MainViewModelTests : MainViewModelTestBase
         Assert.Equal(new[] { "Drive" }, item.FunctionNames);
         Assert.Equal(0, item.FunctionIndex);
         Assert.Equal(new[] { "Drive" }, _vm.Functions.Select(x => x.Name));
+        Assert.Equal(-1, AddItem("U2", 1, 1).FunctionIndex);
     }
 
     [Fact]
@@ -145,6 +146,9 @@ public class MainViewModelTests : MainViewModelTestBase
 
         Assert.Equal(new[] { "DIAG0" }, _vm.Diagnostics.Select(x => x.Name));
         Assert.Equal(-1, item.DiagnosticIndex);
+        _vm.SaveProject(path);
+        _vm.OpenProject(path);
+        Assert.Equal(-1, _vm.Items[0].DiagnosticIndex);
     }
 
     [Fact]
@@ -210,13 +214,18 @@ public class MainViewModelTests : MainViewModelTestBase
 
         Assert.Equal(30, item.ItemFit);
         Assert.Equal(("U1", 30.0), (Model(item).ComponentDesignator, Model(item).ItemFit));
+        Assert.Equal((30.0, 30.0), (Model(item).SinglePointFit, _vm.SafetyMetrics.TotalFailureRate));
+
+        _vm.ImportFitData(File("new.csv", "Designator;FIT\nU1;40\n"));
+
+        Assert.Equal((40.0, 40.0), (Model(item).SinglePointFit, _vm.SafetyMetrics.TotalFailureRate));
 
         _vm.ImportFitData(File("other.csv", "Designator;FIT\nR1;12,5\n"));
 
         Assert.Empty(_vm.FitDataErrors);
         Assert.Equal(-1, item.ComponentDesignatorIndex);
         Assert.Equal(string.Empty, Model(item).ComponentDesignator);
-        Assert.Equal(30, item.ItemFit);
+        Assert.Equal(40, item.ItemFit);
     }
 
     [Fact]

@@ -29,6 +29,10 @@ public class PdfReportTests : MainViewModelTestBase
         _vm.ExportPdf(path);
 
         using var pdf = PdfReader.Open(path, PdfDocumentOpenMode.Import);
+        for (int i = 0; i < 60; i++)
+            _vm.AddFunctionCommand.Execute(null);
+        _vm.ExportPdf(File("long.pdf"));
+        Assert.True(PdfReader.Open(File("long.pdf"), PdfDocumentOpenMode.Import).PageCount > pdf.PageCount);
         var root = Assert.Single(pdf.Outlines);
         Assert.Equal("SafeFMEA Report", root.Title);
         Assert.Equal(new[] { "Functions", "Diagnostics", "Safety Goals", "Safety Mechanisms", "Components", "Safety-Involved Components", "Safety Summary", "Metrics" },

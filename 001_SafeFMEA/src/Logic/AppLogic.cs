@@ -583,6 +583,8 @@ namespace SafeFMEA.Logic
                             };
                             _messenger.Send(message, item.Id);
                             _messenger.Send(message);
+                            UpdateLatentFit(item);
+                            UpdateSinglePointFit(item);
 
                             updated = true;
                         }
@@ -616,10 +618,12 @@ namespace SafeFMEA.Logic
             {
                 this.UpdateFunctionLambda(id);
             }
+            UpdateSafetyMetrics();
 
             // The new data replaces the cache only after the items have been matched against it,
             // and a reset message tells views to reload it all.
             FitDataModelCache = data;
+            Settings.FitData = data;
             _messenger.Send(new CollectionChangeMessage<string, FitDataModel> { Sender = FitDataModelCache, Reset = true });
         }
 
@@ -718,6 +722,9 @@ namespace SafeFMEA.Logic
                         _messenger.Send(message, model.Id);
                     }
                     UpdateFunctionLambda(model.FunctionId);
+                    UpdateLatentFit(model);
+                    UpdateSinglePointFit(model);
+                    UpdateSafetyMetrics();
                     break;
 
                 // The item leaves its old function and joins the new one, so both lambdas are
@@ -908,8 +915,8 @@ namespace SafeFMEA.Logic
         }
 
         /// <summary>
-        /// Every item pointing at this mechanism is recomputed with it directly. The
-        /// SafetyControlled flag is not checked here.
+        /// Every item pointing at this mechanism is recomputed. As in UpdateSinglePointFit, the
+        /// coverage only counts for an item that is safety controlled.
         /// </summary>
         private void UpdateAllSinglePointFits(SafetyMechanismModel sm)
         {
@@ -917,7 +924,7 @@ namespace SafeFMEA.Logic
             {
                 if (im.SafetyMechanismId == sm.Id)
                 {
-                    im.SinglePointFit = this.ComputeSinglePointFit(im, sm);
+                    im.SinglePointFit = this.ComputeSinglePointFit(im, im.SafetyControlled ? sm : null);
 
                     var message = new ModelChangeMessage<ItemModel>
                     {

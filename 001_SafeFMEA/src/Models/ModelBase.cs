@@ -59,7 +59,7 @@ namespace SafeFMEA.Models
 				if (Nullable.GetUnderlyingType(type) != null) // nullable type
 					value = null;
 				else
-					value = type.GetConstructor(Type.EmptyTypes).Invoke(new object[] { });
+					value = Activator.CreateInstance(type);
 			}
 			else
 				throw new NotImplementedException();

@@ -36,9 +36,9 @@ public class FlexibleDoubleConverter : DefaultTypeConverter
     public override object? ConvertFromString(string? text, IReaderRow row, MemberMapData memberMapData)
     {
         var culture = memberMapData.TypeConverterOptions.CultureInfo ?? CultureInfo.InvariantCulture;
-        // Commas become dots before parsing, so "1,234.5" turns into "1.234.5", fails, and goes to
-        // the base converter.
-        if (text != null && double.TryParse(text.Replace(',', '.'), NumberStyles.Float, culture, out var parsed))
+        // Commas become the culture's decimal separator before parsing, so under the invariant
+        // culture "1,234.5" turns into "1.234.5", fails, and goes to the base converter.
+        if (text != null && double.TryParse(text.Replace(",", culture.NumberFormat.NumberDecimalSeparator), NumberStyles.Float, culture, out var parsed))
         {
             return parsed;
         }

@@ -139,7 +139,7 @@ namespace SafeFMEA.ViewModels
         public override void Detach()
         {
             // Must use the same Id token as Register.
-            _app.Messenger.Unregister<ModelChangeMessage<DiagnosticModel>>(this, Id);
+            _app.Messenger.Unregister<ModelChangeMessage<DiagnosticModel>>(this, _modelUid.Id);
         }
 
 

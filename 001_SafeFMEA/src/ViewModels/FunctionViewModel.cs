@@ -198,7 +198,7 @@ namespace SafeFMEA.ViewModels
         /// </summary>
         public override void Detach()
         {
-            _app.Messenger.Unregister<ModelChangeMessage<FunctionModel>>(this,Id);
+            _app.Messenger.Unregister<ModelChangeMessage<FunctionModel>>(this,_modelUid.Id);
         }
 
         private void ReceiveFunctionChange(ModelChangeMessage<FunctionModel> e)

@@ -229,8 +229,8 @@ namespace SafeFMEA.ViewModels
             set
             {
                 if (_componentDesignatorIndex == value) return;
-                _componentDesignatorIndex = value;
                 string old = ComponentDesignator;
+                _componentDesignatorIndex = value;
                 // This resolves the designator string sent to the model. An index outside the list
                 // sends an empty string.
                 string adjust = (ComponentDesignatorIndex.InRange(ComponentDesignators)) ? ComponentDesignators[value] : string.Empty;

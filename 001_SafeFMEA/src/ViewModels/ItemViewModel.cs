@@ -81,13 +81,13 @@ namespace SafeFMEA.ViewModels
             FunctionMap = mainvm.FunctionMap;
             FunctionNames = mainvm.FunctionNames;
             FunctionId = model.FunctionId;
-            // This indexes the map directly, so the model's FunctionId must already be a key.
-            // Mechanism and goal below fall back to -1 instead.
-            FunctionIndex = FunctionMap[FunctionId];
+            // An id that is not in the map, as after its function was removed, falls back to -1,
+            // as the diagnostic, mechanism and goal below do.
+            FunctionIndex = (FunctionMap.ContainsKey(FunctionId)) ? FunctionMap[FunctionId] : -1;
             DiagnosticMap = mainvm.DiagnosticMap;
             DiagnosticNames = mainvm.DiagnosticNames;
             DiagnosticId = model.DiagnosticId;
-            DiagnosticIndex = DiagnosticMap[DiagnosticId];
+            DiagnosticIndex = (DiagnosticMap.ContainsKey(DiagnosticId)) ? DiagnosticMap[DiagnosticId] : -1;
             SafetyMechanismMap = mainvm.SafetyMechanismMap;
             SafetyMechanismNames = mainvm.SafetyMechanismNames;
             SafetyMechanismId = model.SafetyMechanismId;

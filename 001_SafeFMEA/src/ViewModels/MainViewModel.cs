@@ -171,7 +171,6 @@ namespace SafeFMEA.ViewModels
             var result = FitDataCsv.ParseFile(path);
             FitDataErrors = result.Errors;
             _app.Settings.FitDataPath = path;
-            _app.Settings.FitData = result.Components;
             _app.UpdateFitData(result.Components);
             RaisePropChanged(nameof(FitDataErrors));
         }

@@ -102,7 +102,7 @@ namespace SafeFMEA.ViewModels
 
         public override void Detach()
         {
-            _app.Messenger.Unregister<ModelChangeMessage<SafetyGoalModel>>(this, Id);
+            _app.Messenger.Unregister<ModelChangeMessage<SafetyGoalModel>>(this, _modelUid.Id);
         }
 
 

@@ -122,7 +122,7 @@ namespace SafeFMEA.ViewModels
         public override void Detach()
         {
             // Must use the same Id token as Register.
-            _app.Messenger.Unregister<ModelChangeMessage<SafetyMechanismModel>>(this, Id);
+            _app.Messenger.Unregister<ModelChangeMessage<SafetyMechanismModel>>(this, _modelUid.Id);
         }
 
 

@@ -93,7 +93,7 @@ namespace SafeFMEA.Models.PdfRepository
         /// <summary>
         /// Límite inferior del área de contenido
         /// </summary>
-        protected double _pageContentsBottomLimit => _footerHeight + _contentsMargin.Bottom; 
+        protected double _pageContentsBottomLimit => XUnit.FromCentimeter(_footerHeight).Point + _contentsMargin.Bottom; 
 
 
         /// <summary>
@@ -136,6 +136,8 @@ namespace SafeFMEA.Models.PdfRepository
             { throw new InvalidOperationException("No se puede cerrar un documento que no se ha abierto"); }
 
             // Cerramos el documento
+            _currentGraphics?.Dispose();
+            _currentGraphics = null;
             _document.Save(_filename);
             _document.Close();
             // Close runs before Dispose, so the document is finished before its resources are
@@ -160,6 +162,7 @@ namespace SafeFMEA.Models.PdfRepository
             _currentPage.Orientation = PdfSharpCore.PageOrientation.Portrait;
 
             // Preparamos los elementos para dibujo
+            _currentGraphics?.Dispose();
             _currentGraphics = XGraphics.FromPdfPage(_currentPage);
 
             // Establecemos los pies de página

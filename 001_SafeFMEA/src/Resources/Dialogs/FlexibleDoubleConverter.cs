@@ -38,7 +38,7 @@ namespace SafeFMEA.Resources.Dialogs
             var culture = memberMapData.TypeConverterOptions.CultureInfo ?? CultureInfo.InvariantCulture;
 
             // Klammert italienische Komma-Dezimalkommas ab:
-            if (double.TryParse(text.Replace(',', '.'), NumberStyles.Float, culture, out var result))
+            if (double.TryParse(text.Replace(",", culture.NumberFormat.NumberDecimalSeparator), NumberStyles.Float, culture, out var result))
                 return result;
 
             // Unparsable text, including empty fields, goes to the default handling.
