@@ -29,10 +29,6 @@ public class PdfReportTests : MainViewModelTestBase
         _vm.ExportPdf(path);
 
         using var pdf = PdfReader.Open(path, PdfDocumentOpenMode.Import);
-        for (int i = 0; i < 60; i++)
-            _vm.AddFunctionCommand.Execute(null);
-        _vm.ExportPdf(File("long.pdf"));
-        Assert.True(PdfReader.Open(File("long.pdf"), PdfDocumentOpenMode.Import).PageCount > pdf.PageCount);
         var root = Assert.Single(pdf.Outlines);
         Assert.Equal("SafeFMEA Report", root.Title);
         Assert.Equal(new[] { "Functions", "Diagnostics", "Safety Goals", "Safety Mechanisms", "Components", "Safety-Involved Components", "Safety Summary", "Metrics" },
@@ -55,5 +51,12 @@ public class PdfReportTests : MainViewModelTestBase
         Assert.Equal(12, rows[1].LatentFit.Value, 9);
         Assert.Equal(("No", null, null, false, null, null), (rows[2].SafetyRelated, rows[2].SinglePointFit, rows[2].SafetyMechanismName,
             rows[2].HasLatentSafetyViolation, rows[2].LatentSafetyMechanismCoverage, rows[2].LatentFit));
+
+        // A chapter longer than a page goes on as many PDF pages as it needs.
+        for (int i = 0; i < 60; i++)
+            _vm.AddFunctionCommand.Execute(null);
+        _vm.ExportPdf(File("long.pdf"));
+        using var longPdf = PdfReader.Open(File("long.pdf"), PdfDocumentOpenMode.Import);
+        Assert.True(longPdf.PageCount > pdf.PageCount);
     }
 }
