@@ -4,7 +4,7 @@ namespace SafeFMEA.Messages
     /// Notifica cambios en un modelo de datos
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    public class ModelChangeMessage2<T>
+    public class KeyedModelChangeMessage<T>
     {
         /// <summary>
         /// Clase que envía el mensaje
@@ -34,7 +34,7 @@ namespace SafeFMEA.Messages
         /// <summary>
         /// Construimos una instancia
         /// </summary>
-        public ModelChangeMessage2()
+        public KeyedModelChangeMessage()
         { }
     }
 }
