@@ -231,9 +231,7 @@ namespace SafeFMEA.Logic
 
         public void SetModelProp(ModelUid uid, string property, object value, object oldValue = null)
         {
-            var modelName = uid.Key;
-
-            switch (modelName)
+            switch (uid.Key)
             {
                 case nameof(FunctionModel):
                     {
@@ -273,7 +271,7 @@ namespace SafeFMEA.Logic
 
                         var message = new ModelChangeMessage<ItemModel>
                         {
-                            Sender = model as ItemModel,
+                            Sender = model,
                             Id = uid.Id,
                             Property = property,
                             Value = value
@@ -443,8 +441,7 @@ namespace SafeFMEA.Logic
 
         public List<FunctionModel> RemoveFunctions(List<int> ids)
         {
-            var removedModels = RemoveObjects(ids, FunctionModelCache);
-            return removedModels;
+            return RemoveObjects(ids, FunctionModelCache);
         }
 
         public IEnumerable<FunctionModel> GetFunctionCollection()
@@ -471,10 +468,9 @@ namespace SafeFMEA.Logic
             return AddNewObject(diagnosticModel, DiagnosticModelCache, ref _diagnosticNextId);
         }
 
-        public List<SafeFMEA.Models.DiagnosticModel> RemoveDiagnostics(List<int> ids)
+        public List<DiagnosticModel> RemoveDiagnostics(List<int> ids)
         {
-            var removedModels = RemoveObjects(ids, DiagnosticModelCache);
-            return removedModels;
+            return RemoveObjects(ids, DiagnosticModelCache);
         }
 
         public IEnumerable<DiagnosticModel> GetDiagnosticCollection()
@@ -507,7 +503,7 @@ namespace SafeFMEA.Logic
                 if (removedIds.Contains(item.SafetyMechanismId))
                 {
                     ModelUid uid = new ModelUid(item);
-                    SetModelProp(uid, "SafetyMechanismId", AppLogic.NoRefId, item.SafetyMechanismId);
+                    SetModelProp(uid, "SafetyMechanismId", NoRefId, item.SafetyMechanismId);
                 }
             }
 
@@ -541,7 +537,7 @@ namespace SafeFMEA.Logic
                 if (removedIds.Contains(item.SafetyGoalId))
                 {
                     ModelUid uid = new ModelUid(item);
-                    SetModelProp(uid, "SafetyGoalId", AppLogic.NoRefId, item.SafetyGoalId);
+                    SetModelProp(uid, "SafetyGoalId", NoRefId, item.SafetyGoalId);
                 }
             }
 
@@ -560,7 +556,7 @@ namespace SafeFMEA.Logic
 
         public void UpdateFitData(Dictionary<string, FitDataModel> data)
         {
-            List<int> updatedItemIds = new List<int>();
+            List<int> updatedFunctionIds = new List<int>();
             foreach (var item in ItemModelCache.Values)
             {
                 bool updated = false;
@@ -607,14 +603,14 @@ namespace SafeFMEA.Logic
 
                     // Function ids are gathered here and each lambda is recomputed after the loop.
                     // A function may appear more than once, in which case it is recomputed again.
-                    if (updated && item.FunctionId != -1)
+                    if (updated && item.FunctionId != NoRefId)
                     {
-                        updatedItemIds.Add(item.FunctionId);
+                        updatedFunctionIds.Add(item.FunctionId);
                     }
                 }
             }
 
-            foreach (var id in updatedItemIds)
+            foreach (var id in updatedFunctionIds)
             {
                 this.UpdateFunctionLambda(id);
             }
