@@ -171,7 +171,7 @@ namespace SafeFMEA.ViewModels
             _isModelUpdate = true;
         }
 
-		public FunctionViewModel(FunctionModel model, SafeFMEA.Logic.AppLogic app)
+		public FunctionViewModel(FunctionModel model, AppLogic app)
 		{
             _modelUid = new ModelUid(model);
 			// Initial values are loaded with the flag set, so construction only raises change

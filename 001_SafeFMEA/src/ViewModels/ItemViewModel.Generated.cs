@@ -233,11 +233,11 @@ namespace SafeFMEA.ViewModels
                 _componentDesignatorIndex = value;
                 // This resolves the designator string sent to the model. An index outside the list
                 // sends an empty string.
-                string adjust = (ComponentDesignatorIndex.InRange(ComponentDesignators)) ? ComponentDesignators[value] : string.Empty;
+                string designator = (ComponentDesignatorIndex.InRange(ComponentDesignators)) ? ComponentDesignators[value] : string.Empty;
                 RaisePropChanged();
                 RaisePropChanged("ComponentDesignator");
                 if(_isModelUpdate) return;
-                _app.SetModelProp(_modelUid, "ComponentDesignator", adjust, old);
+                _app.SetModelProp(_modelUid, "ComponentDesignator", designator, old);
             }
         }
         public IList<string> ComponentDesignators { get; private set; }

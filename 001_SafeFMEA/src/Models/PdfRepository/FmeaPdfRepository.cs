@@ -696,10 +696,10 @@ namespace SafeFMEA.Models.PdfRepository
 			// A component falls into this group only if none of its modes is a safety violation.
 			// If even one mode violates, the whole component, including its harmless modes, goes
 			// to the Safety Violations part below.
-			var itemGroupNotSafteryViolation = groupedByComponent.Where(g => !g.Any(x => x.SafetyViolation)).ToList();
+			var itemGroupNotSafetyViolation = groupedByComponent.Where(g => !g.Any(x => x.SafetyViolation)).ToList();
 
 			// Nominal violations
-			if (!showSafetyOnly && itemGroupNotSafteryViolation.Count > 0)
+			if (!showSafetyOnly && itemGroupNotSafetyViolation.Count > 0)
 			{
 				CreateNewPage();
 				var nominalViolationsBookmark = AddBookmark("Non-Safety Violations", true, componentH1);
@@ -708,20 +708,20 @@ namespace SafeFMEA.Models.PdfRepository
 					new XRect(XUnit.FromCentimeter(1), XUnit.FromCentimeter(2), this._currentPage.Width, this._currentPage.Height),
 					XStringFormats.TopLeft);
 
-				for (int i = 0; i < itemGroupNotSafteryViolation.Count; i++)
+				for (int i = 0; i < itemGroupNotSafetyViolation.Count; i++)
 				{
-					var itemGroup = itemGroupNotSafteryViolation[i];
+					var itemGroup = itemGroupNotSafetyViolation[i];
 					RenderComponentSection(itemGroup, nominalViolationsBookmark, showQuantitative, showDiagnostic, false);
 
 					// Neue Seite nur, wenn noch weitere Gruppen folgen
-					if (i < itemGroupNotSafteryViolation.Count - 1)
+					if (i < itemGroupNotSafetyViolation.Count - 1)
 						CreateNewPage();
 				}
 			}
 
 			// Safety Violations
-			var itemGroupSafteryViolation = groupedByComponent.Where(g => g.Any(x => x.SafetyViolation)).ToList();
-			if (itemGroupSafteryViolation.Count > 0)
+			var itemGroupSafetyViolation = groupedByComponent.Where(g => g.Any(x => x.SafetyViolation)).ToList();
+			if (itemGroupSafetyViolation.Count > 0)
 			{
 				CreateNewPage();
 
@@ -731,12 +731,12 @@ namespace SafeFMEA.Models.PdfRepository
 					new XRect(XUnit.FromCentimeter(1), XUnit.FromCentimeter(2), this._currentPage.Width, this._currentPage.Height),
 					XStringFormats.TopLeft);
 
-				for (int i = 0; i < itemGroupSafteryViolation.Count; i++)
+				for (int i = 0; i < itemGroupSafetyViolation.Count; i++)
 				{
-					var itemGroup = itemGroupSafteryViolation[i];
+					var itemGroup = itemGroupSafetyViolation[i];
 					RenderComponentSection(itemGroup, safetyViolationsBookmark, showQuantitative, showDiagnostic, true);
 
-					if (i < itemGroupSafteryViolation.Count - 1)
+					if (i < itemGroupSafetyViolation.Count - 1)
 						CreateNewPage();
 				}
 			}
