@@ -10,7 +10,7 @@ namespace SafeFMEA.Models
 		public Dictionary<int, SafetyMechanismModel> SafetyMechanismModels { get; set; }
 		public Dictionary<int, SafetyGoalModel> SafetyGoalModels { get; set; }
 		public SettingsModel Settings { get; set; }
-		public int FileVersion { get; set; } = 1;
+		public int FileVersion { get; set; } = ProjectFileHelper.CurrentFileVersion;
 	}
 
 	public static class ProjectFileHelper

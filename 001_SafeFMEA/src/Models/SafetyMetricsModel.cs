@@ -1,7 +1,7 @@
 namespace SafeFMEA.Models
 {
 	/// <summary>
-	/// Container class with some useful Safety Metrics calculated by <see cref="ModelManager.UpdateSafetyMetrics"/>
+	/// Container class with some useful Safety Metrics calculated by <see cref="Logic.AppLogic.UpdateSafetyMetrics"/>
 	/// </summary>
 	public class SafetyMetricsModel
 	{
